@@ -21,15 +21,15 @@ public class ShapetrixWord : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 	
-		letterMap[Block.BlockType.s] = 0;
-		letterMap[Block.BlockType.h] = 1;
-		letterMap[Block.BlockType.a] = 2;
-		letterMap[Block.BlockType.p] = 3;
-		letterMap[Block.BlockType.e] = 4;
-		letterMap[Block.BlockType.t] = 5;
-		letterMap[Block.BlockType.r] = 6;
-		letterMap[Block.BlockType.i] = 7;
-		letterMap[Block.BlockType.x] = 8;
+		letterMap[Block.BlockType.LetterS] = 0;
+		letterMap[Block.BlockType.LetterH] = 1;
+		letterMap[Block.BlockType.LetterA] = 2;
+		letterMap[Block.BlockType.LetterP] = 3;
+		letterMap[Block.BlockType.LetterE] = 4;
+		letterMap[Block.BlockType.LetterT] = 5;
+		letterMap[Block.BlockType.LetterR] = 6;
+		letterMap[Block.BlockType.LetterI] = 7;
+		letterMap[Block.BlockType.LetterX] = 8;
 		
 		clearLetters();
 	
