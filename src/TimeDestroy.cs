@@ -9,6 +9,7 @@ public class TimeDestroy : MonoBehaviour {
 	IEnumerator Start () {
 
 		yield return new WaitForSeconds(1.1f);
+		Destroy(gameObject);
 	}
 	
 
