@@ -146,6 +146,7 @@ public class GameController : MonoBehaviour
 		draggedColumn = null;
 		Time.timeScale = 1;
 		setScore (0);
+		targetScore = 0;
 		setLevel(1);
 		bonusCount = 0;
 
@@ -226,9 +227,9 @@ public class GameController : MonoBehaviour
 		level = l;
 		levelLabel.text = l.ToString ();
 		
-		// targetScore is cumulative and is never reset, so each level adds 300 times the new level
-		// on top of the previous target. For example, starting from 0, level 1 gives 300, level 2
-		// gives 900 and level 3 gives 1800.
+		// targetScore is cumulative within a game (startNewGameCo resets it), so each level adds
+		// 300 times the new level on top of the previous target. For example, starting from 0,
+		// level 1 gives 300, level 2 gives 900 and level 3 gives 1800.
 		targetScore += 300 * level;
 
 		setFallSpeed ();
