@@ -492,6 +492,7 @@ public class GameController : MonoBehaviour
 		}
 		else if(Input.GetMouseButtonUp (0))
 		{
+			draggedBlock = null;
 			// operation over, snap column to correct lane
 			if (draggedColumn != null)
 			{
