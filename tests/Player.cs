@@ -17,9 +17,14 @@ public class Player {
     return screen;
   }
 
-  // The first Play goes through the tutorial; the starter blocks have landed and the first block waits on deck.
+  public Block first;
+
+  // Through the tutorial (the first Play) into a running game: the first block falls into lane 6 as a
+  // circle, the next waits on deck.
   public Player Started() {
     Do("press play", "click 3 5", "click 3 5", "click 3 5", "wait 3");
+    first = Place(6, Block.BlockType.circle);
+    Do("wait 1");
     return this;
   }
 
@@ -46,13 +51,26 @@ public class Player {
     At(lane, row).setBlockType(type);
   }
 
-  // Places the block on deck in the lane with the type, as spawnBlock does, then waits until it has landed.
-  public Block Drop(int lane, Block.BlockType type) {
+  // Places the block on deck in the lane with the type, as spawnBlock does.
+  public Block Place(int lane, Block.BlockType type) {
     Block block = controller.nextBlock;
     block.init(Lane(lane));
     block.transform.position = new Vector3(lane, 10, 0);
     block.setBlockType(type);
-    for (int i = 0; i < 300 && block.transform.parent == null; i++) game.Wait(0.1f);
     return block;
+  }
+
+  public Block Land(Block block) {
+    for (int i = 0; i < 900 && block.transform.parent == null; i++) game.Wait(0);
+    return block;
+  }
+
+  // Places the block on deck, then waits until it has landed.
+  public Block Drop(int lane, Block.BlockType type) {
+    return Land(Place(lane, type));
+  }
+
+  public int Count(System.Type type) {
+    return UnityEngine.Object.FindObjectsOfType(type).Length;
   }
 }
