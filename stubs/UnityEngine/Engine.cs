@@ -125,7 +125,7 @@ namespace UnityEngine {
 
   public static class Screen {
     // Set by the host for its display.
-    public static int width = 480, height = 800;
+    public static int width, height;
   }
 
   public static class Input {
