@@ -563,9 +563,9 @@ public class GameController : MonoBehaviour
 		GameObject go = getColumnGo (c1);
 		go.transform.position = new Vector3(getColumnPosition(c1), 0, 0);
 		
-		if(fallingBlock.column == columns[c1])
+		if(fallingBlock != null && fallingBlock.column == columns[c1])
 			fallingBlock.setColumn(columns[c2]);
-		else if(fallingBlock.column == columns[c2])
+		else if(fallingBlock != null && fallingBlock.column == columns[c2])
 			fallingBlock.setColumn(columns[c1]);
 		
 		if(nextBlock.column == columns[c1])
@@ -575,14 +575,14 @@ public class GameController : MonoBehaviour
 		
 		// If the falling block is below the top of the column it now sits in, it moves to the
 		// other lane so it doesn't pass through stacked blocks.
-		if(fallingBlock.column == columns[c1] && columns[c1].getTopCoord() > fallingBlock.transform.position.y)
+		if(fallingBlock != null && fallingBlock.column == columns[c1] && columns[c1].getTopCoord() > fallingBlock.transform.position.y)
 		{
 			fallingBlock.column = columns[c2];
 			Vector3 pos = fallingBlock.transform.position;
 			pos.x = getColumnPosition(c2);
 			fallingBlock.transform.position = pos;
 		}
-		else if(fallingBlock.column == columns[c2] && columns[c2].getTopCoord() > fallingBlock.transform.position.y)
+		else if(fallingBlock != null && fallingBlock.column == columns[c2] && columns[c2].getTopCoord() > fallingBlock.transform.position.y)
 		{
 			fallingBlock.column = columns[c1];
 			Vector3 pos = fallingBlock.transform.position;

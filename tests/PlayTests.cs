@@ -63,11 +63,21 @@ public class PlayTests {
     Assert.Same(other, player.first.column);
     Assert.Equal(6, player.first.transform.position.x);
 
+    // Held so that the first block lands after the run's blocks above wake and before they settle.
+    player.Do("wait 2.8");
     Assert.DoesNotContain("handle lit", player.Do("up"));
     Assert.Equal(5, dragged.transform.position.x);
     Assert.Equal(0, dragged.transform.position.z);
     Assert.Equal(new[] { 3, 3, 3, 2, 1, 1, 2 }, player.Heights());
     Assert.Equal("30", player.controller.scoreLabel.text);
+
+    // While no block falls, a column dragged across a lane swaps once and stays there.
+    Assert.DoesNotContain("\nfalling ", player.Do("wait 0.8"));
+    Column left = player.Lane(1);
+    player.Do("down 1 -1", "drag 2 -1", "wait 0.1", "up");
+    Assert.Same(left, player.Lane(2));
+    Assert.Equal(2, left.transform.position.x);
+    Assert.DoesNotContain(Engine.log, line => line.StartsWith("error"));
   }
 
   [Fact]
