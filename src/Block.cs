@@ -60,9 +60,8 @@ public class Block : MonoBehaviour {
 
   public void setRandomType() {
     System.Array blockTypeValues = System.Enum.GetValues(typeof(BlockType));
-    // The integer Range excludes its upper bound, so 0..14 covers all fifteen types; this 15 must
-    // track the enum size.
-    int randBlockType = Random.Range(0, 15);
+    // The integer Range excludes its upper bound, so every type can be picked.
+    int randBlockType = Random.Range(0, blockTypeValues.Length);
     setBlockType((BlockType)blockTypeValues.GetValue(randBlockType));
   }
 

@@ -41,7 +41,7 @@ public class GameController : MonoBehaviour
 	
 	public Block nextBlock;
 	Block fallingBlock;
-	Column[] columns = new Column[7];
+	Column[] columns = new Column[numColumns];
 	
 	GameObject draggedColumn;
 	int draggedColumnId;
@@ -169,7 +169,7 @@ public class GameController : MonoBehaviour
 		{
 			// The 18 starter blocks fill columns 0 to 6 round-robin, so columns 0 to 3 get three
 			// blocks and columns 4 to 6 get two.
-			int colId = i % 7;
+			int colId = i % numColumns;
 			Vector3 spawnPosition = new Vector3(getColumnPosition (colId), 10, 0);
 			GameObject go = (GameObject) Instantiate(blockPrefab, spawnPosition, Quaternion.Euler(90f, 180f, 0f));
 			
@@ -800,7 +800,7 @@ public class GameController : MonoBehaviour
 
 	float getColumnPosition(int columnId)
 	{
-		return 1 * columnId;
+		return Block.BLOCK_SIZE * columnId;
 	}
 
 	bool testBlockMatchesHorizontal(int col, int row)
@@ -951,7 +951,7 @@ public class GameController : MonoBehaviour
 	Block getBlockAt(int col, int row)
 	{
 		// Out-of-range columns return null, which stops the contiguous scans at the board edges.
-		if(col < 0 || col > 6)
+		if(col < 0 || col > numColumns-1)
 			return null;
 		
 		Column tempCol = columns[col];
