@@ -204,7 +204,7 @@ public class GameController : MonoBehaviour
 	{
 		for(int i = 0; i < 40; i++)
 		{
-			levelUpBanner.alpha = 1 - (i/(float)40);
+			levelUpBanner.alpha = 1 - (i/40f);
 			yield return new WaitForSeconds(.03f);
 		}
 
@@ -215,7 +215,7 @@ public class GameController : MonoBehaviour
 	{
 		for(int i = 0; i < 40; i++)
 		{
-			shapetrixBanner.alpha = 1 - (i/(float)40);
+			shapetrixBanner.alpha = 1 - (i/40f);
 			yield return new WaitForSeconds(.03f);
 		}
 		
@@ -622,8 +622,8 @@ public class GameController : MonoBehaviour
 		
 		// The renderer's material is read so the temporary copies each get their own material
 		// instance.
-		string junk = temp1.GetComponent<Renderer>().material.ToString ();
-		junk = temp2.GetComponent<Renderer>().material.ToString ();
+		temp1.GetComponent<Renderer>().material.ToString ();
+		temp2.GetComponent<Renderer>().material.ToString ();
 		
 		b1.GetComponent<Renderer>().enabled = false;
 		b2.GetComponent<Renderer>().enabled = false;
@@ -713,8 +713,8 @@ public class GameController : MonoBehaviour
 		Destroy (temp2.GetComponent<Block>());
 		temp1.transform.position = b1.transform.position;
 		temp2.transform.position = b2.transform.position;
-		string junk = temp1.GetComponent<Renderer>().material.ToString ();
-		junk = temp2.GetComponent<Renderer>().material.ToString ();
+		temp1.GetComponent<Renderer>().material.ToString ();
+		temp2.GetComponent<Renderer>().material.ToString ();
 
 		b1.GetComponent<Renderer>().enabled = false;
 		b2.GetComponent<Renderer>().enabled = false;
@@ -954,9 +954,7 @@ public class GameController : MonoBehaviour
 		if(col < 0 || col > numColumns-1)
 			return null;
 		
-		Column tempCol = columns[col];
-		Block tempBlock = tempCol.getBlockAt (row);
-		return tempBlock;
+		return columns[col].getBlockAt (row);
 	}
 
 	bool allBlocksSupported()
@@ -983,13 +981,11 @@ public class GameController : MonoBehaviour
 			if(wb != null)
 			{
 				wb.StopCycling();
-				Block.BlockType blockType = block.blockType;
-				
-				destroyBlocksOfType(blockType);
+				destroyBlocksOfType(block.blockType);
 			}
 		}
 		
-		bool matched = makeGlobalMatches();
+		makeGlobalMatches();
 		
 		checkIfReadyForNewBlock();
 	}

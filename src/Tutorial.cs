@@ -12,7 +12,7 @@ public class Tutorial : MonoBehaviour {
 		// Slides keep a 3:4 width-to-height shape at full screen height, centred. Example:
 		// 1024x768 gives width 576 and offset 224.
 		float rx = 0.75f;
-		float ry = (float)Screen.width / (float)Screen.height;
+		float ry = (float)Screen.width / Screen.height;
 		float p = rx / ry;
 		drawWidth = p * Screen.width;
 		
