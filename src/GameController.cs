@@ -56,7 +56,7 @@ public class GameController : MonoBehaviour
 	
 	// status vars
 	Vector3 lastMouse = new Vector3(0,0,0);
-	float columWidthPixels = 1;
+	float columnWidthPixels = 1;
 	bool gameOver = true;
 	int level = 1;
 	
@@ -78,7 +78,7 @@ public class GameController : MonoBehaviour
 		// dragging a column.
 		float x1 = Camera.main.WorldToScreenPoint (new Vector3 (getColumnPosition (1), 0, 0)).x;
 		float x0 = Camera.main.WorldToScreenPoint (new Vector3 (getColumnPosition (0), 0, 0)).x;
-		columWidthPixels = x1 - x0;
+		columnWidthPixels = x1 - x0;
 		
 		// Counting down from frequency minus 1 makes every wildFrequency-th spawned block wild.
 		wildCountdown = wildFrequency - 1;
@@ -404,7 +404,7 @@ public class GameController : MonoBehaviour
 				// The mouse delta is measured in column widths, so moving one column of pixels
 				// moves the column by one world unit.
 				float pixelDiff = Input.mousePosition.x - lastMouse.x;
-				float swapDiff = pixelDiff / columWidthPixels;
+				float swapDiff = pixelDiff / columnWidthPixels;
 				float newX = draggedColumn.transform.position.x + swapDiff;
 
 				// When the column is clamped at an edge, lastMouse is left unchanged, so the
@@ -848,20 +848,20 @@ public class GameController : MonoBehaviour
 			// the same block.
 			for(int j = 0; j < col.getStackHeight(); j++)
 			{
-				List<Block> hBlocks = getContiguousHorizontalBlocks(i, j);
-				if(hBlocks.Count >= 3)
+				List<Block> contiguousBlocks = getContiguousHorizontalBlocks(i, j);
+				if(contiguousBlocks.Count >= 3)
 				{
-					foreach(Block block in hBlocks)
+					foreach(Block block in contiguousBlocks)
 					{
 						if(!destroyList.Contains(block))
 							destroyList.Add(block);
 					}
 				}
 				
-				hBlocks = getContiguousVerticalBlocks(i, j);
-				if(hBlocks.Count >= 3)
+				contiguousBlocks = getContiguousVerticalBlocks(i, j);
+				if(contiguousBlocks.Count >= 3)
 				{
-					foreach(Block block in hBlocks)
+					foreach(Block block in contiguousBlocks)
 					{
 						if(!destroyList.Contains(block))
 							destroyList.Add(block);

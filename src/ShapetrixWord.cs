@@ -140,15 +140,15 @@ public class ShapetrixWord : MonoBehaviour {
 		if(complete)
 			return;
 		
-		bool narrowWin = true;
+		bool allLettersSet = true;
 		for(int i = 0 ; i < letterStates.Length ; ++i) {
 			if(!letterStates[i]) {
-				narrowWin = false;
+				allLettersSet = false;
 				break;
 			}
 		}
 		
-		if(narrowWin) {
+		if(allLettersSet) {
 			complete = true;
 			StartCoroutine(cycleLetterCelebrationCo());
 			

@@ -11,10 +11,10 @@ public class Tutorial : MonoBehaviour {
 	void Start () {
 		// Slides keep a 3:4 width-to-height shape at full screen height, centred. Example:
 		// 1024x768 gives width 576 and offset 224.
-		float rx = 0.75f;
-		float ry = (float)Screen.width / Screen.height;
-		float p = rx / ry;
-		drawWidth = p * Screen.width;
+		float slideAspect = 0.75f;
+		float screenAspect = (float)Screen.width / Screen.height;
+		float widthFraction = slideAspect / screenAspect;
+		drawWidth = widthFraction * Screen.width;
 		
 		xOffset = (Screen.width - drawWidth) / 2.0f;
 	}
